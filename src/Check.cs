@@ -1,0 +1,22 @@
+using Godot;
+
+public partial class Check : Area3D
+{	
+	public bool x = true;
+
+	// Called when the node enters the scene tree for the first time.
+	public override void _Ready()
+	{
+		BodyEntered += Sprawdz;
+	}
+	public void Sprawdz(Node3D body)
+	{
+		// Only the first body entering advances the checkpoint; any body counts, not just the
+		// player.
+		if (x == true)
+		{	
+			GetTree().CallGroup("KontrolaCheckpointowa", "Kontrola");
+		};
+		x = false;
+	}
+}
