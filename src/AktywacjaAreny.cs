@@ -11,7 +11,7 @@ public partial class AktywacjaAreny : Area3D
 	/// </summary>
 	public void Wydarzenie(Node3D body)
 	{
-		GetTree().CallGroup("Arena", "Aktywacja");
+		GetTree().CallGroup("Arena", "Aktywacja", body);
 		QueueFree();
 	}
 }
