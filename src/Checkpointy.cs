@@ -6,10 +6,10 @@ public partial class Checkpointy : Node
 
 	public void Kontrola()
 	{
-		// Order matters: remove the old marker first, then tag group "Checkpoint"+Numer, starting
-		// at Checkpoint1.
-		GetTree().GetFirstNodeInGroup("AktualnyCheckpoint").RemoveFromGroup("AktualnyCheckpoint");
-		GetTree().GetFirstNodeInGroup("Checkpoint" + Numer).AddToGroup("AktualnyCheckpoint", false);
+		// Order matters: take group "Checkpoint" (which Gracz.Respawn reads) off the old marker first,
+		// then give it to the marker of group "Checkpoint"+Numer, starting at Checkpoint1.
+		GetTree().GetFirstNodeInGroup("Checkpoint").RemoveFromGroup("Checkpoint");
+		GetTree().GetFirstNodeInGroup("Checkpoint" + Numer).AddToGroup("Checkpoint", false);
 		Numer = Numer + 1;
 	}
 }
