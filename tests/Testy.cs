@@ -166,7 +166,7 @@ public class Testy
     public void HudPokazujeFpsIPaski()
     {
         K("press T");
-        Czekaj(1.1);
+        Czekaj(1);
         Assert.Equal("60", Poziom.GetNode<Label>("FpsDisplay").Text);
         var wrog = Wrogowie[0];
         Assert.False(wrog.PasekHP.Visible);

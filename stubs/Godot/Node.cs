@@ -146,8 +146,6 @@ namespace Godot
                 if (n is Timer timer && n.IsInsideTree()) timer.Advance(scaled);
             foreach (var n in Nodes())
                 if (n is AnimationPlayer player && n.IsInsideTree()) player.Advance(scaled);
-            foreach (var n in Nodes())
-                if (n.IsInsideTree()) n._Process(scaled);
             _frames++;
             _second += delta;
             if (_second >= 1 - 1e-9)
@@ -156,6 +154,8 @@ namespace Godot
                 _frames = 0;
                 _second -= 1;
             }
+            foreach (var n in Nodes())
+                if (n.IsInsideTree()) n._Process(scaled);
             while (Deferred.Count > 0)
             {
                 var call = Deferred[0];
