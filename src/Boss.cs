@@ -113,6 +113,8 @@ public partial class Boss : CharacterBody3D
     }
     public void InicjacjaKopa(Node3D body)
     {
+        // No kick while charging or stunned: it would cut their animations, and so their ends, short.
+        if (Szarzuje || Stunned) return;
         Animacje.Play("Kopniak");
         Kopie = true;
         // The attack roll timer is paused so a charge cannot begin mid-kick; KoniecAnimacji
@@ -173,10 +175,12 @@ public partial class Boss : CharacterBody3D
         else
         {
             Gracz.Parowanie(DMG*2);
-            // A parried overhead blow ends any charge and freezes the boss until the "Stunned"
-            // animation finishes, doubling damage taken meanwhile.
+            // A parried overhead blow ends any charge or kick and freezes the boss until the
+            // "Stunned" animation finishes, doubling damage taken meanwhile.
             Stunned = true;
             Szarzuje = false;
+            SzykujeSzarze = false;
+            Kopie = false;
             Speed = 0;
             SNA.Stop();
             Animacje.Play("Stunned");

@@ -13,6 +13,6 @@ public partial class CheckArea : Area3D
         GetTree().GetFirstNodeInGroup("Checkpoint").RemoveFromGroup("Checkpoint");
         GetNode<Marker3D>("Checkpoint1").AddToGroup("Checkpoint");
         // Disabling the shape makes this trigger fire only once.
-        GetNode<CollisionShape3D>("Ksztalt").Disabled = true;
+        GetNode<CollisionShape3D>("Ksztalt").SetDeferred("disabled", true);
     }
 }

@@ -6,9 +6,9 @@ public partial class Drzwi : StaticBody3D
 	/// Doors block only through their collision shape; opening turns it off.
 	/// </summary>
 	public void Otworz(){
-		GetNode<CollisionShape3D>("Ksztalt").Disabled = true;
+		GetNode<CollisionShape3D>("Ksztalt").SetDeferred("disabled", true);
 	}
 	public void Zamknij(){
-		GetNode<CollisionShape3D>("Ksztalt").Disabled = false;
+		GetNode<CollisionShape3D>("Ksztalt").SetDeferred("disabled", false);
 	}
 }

@@ -8,8 +8,9 @@ public partial class Event : Area3D
         BodyEntered += Wydarzenie;
     }
     public void Wydarzenie(Node3D body){
-        // Disabled first so further bodies cannot restart the trap sequence.
-        GetNode<CollisionShape3D>("Ksztalt").Disabled = true;
+        // Disabled (deferred, as no shape changes inside a physics signal) so further bodies cannot
+        // restart the trap sequence.
+        GetNode<CollisionShape3D>("Ksztalt").SetDeferred("disabled", true);
         Cos();
     }
     public async void Cos(){

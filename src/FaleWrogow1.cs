@@ -24,7 +24,7 @@ public partial class FaleWrogow1 : Node
 				NrFali += 1;
 				InicjacjaFali();
 			}
-			else if(NrFali == 3){
+			else if(FZ == true && NrFali == 3){
 				GetTree().CallGroup("Swiatlo1", "Zmiana");
 				GetTree().CallGroup("Drzwi1", "Otworz");
 				RemoveFromGroup("FaleWrogow");

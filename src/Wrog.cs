@@ -79,7 +79,7 @@ public partial class Wrog : CharacterBody3D
 
 		Szkielet.PhysicalBonesStartSimulation();
 
-		GetNode<CollisionShape3D>("Kolizja").Disabled = true;
+		GetNode<CollisionShape3D>("Kolizja").SetDeferred("disabled", true);
 		PasekHP.Visible = false;
 		// Zeroing DMG keeps the ragdoll's Hurtbox from hurting the player after death.
 		DMG = 0;
@@ -115,9 +115,9 @@ public partial class Wrog : CharacterBody3D
 
 	public void Obrazenia()
 	{
-		// Damage lands only while Gracz.Atakuje is set and MDO is true; MDO stays false until the
-		// IFrames timer fires, so repeated overlaps within that window deal no damage.
-		if(Gracz.Atakuje && MDO)
+		// Damage lands only on a living enemy while Gracz.Atakuje is set and MDO is true; MDO stays
+		// false until the IFrames timer fires, so repeated overlaps within that window deal no damage.
+		if(Gracz.Atakuje && MDO && !Martwy)
 		{
 			if (Stunned)
 			{

@@ -154,12 +154,12 @@ public class Testy
     [Fact]
     public void CheckpointyPrzesuwajaOdrodzenie()
     {
-        K("body Check1", "body Upadek");
-        Assert.Equal(new Vector3(0, 0, -20), Gracz.Position);
-        K("body Check2", "body Gap");
-        Assert.Equal(new Vector3(0, 0, -40), Gracz.Position);
-        K("body Check1", "body CheckArea", "body Upadek");
+        K("body CheckArea", "body Upadek");
         Assert.Equal(new Vector3(10, 0, -12), Gracz.Position);
+        K("wait 0.1", "body Check1", "body CheckArea", "body Upadek");
+        Assert.Equal(new Vector3(0, 0, -20), Gracz.Position);
+        K("body Check2", "body Check1", "body Gap");
+        Assert.Equal(new Vector3(0, 0, -40), Gracz.Position);
     }
 
     [Fact]
@@ -213,9 +213,9 @@ public class Testy
         Assert.False(wrog.IsInGroup("Wrog"));
         Assert.True(wrog.GetNode<PhysicalBone3D>("Szkielet/Physical Bone SpineUp").IsSimulatingPhysics());
         Assert.NotEqual(Vector3.Zero, wrog.GetNode<PhysicalBone3D>("Szkielet/Physical Bone SpineDown").LinearVelocity);
-        Assert.True(wrog.GetNode<CollisionShape3D>("Kolizja").Disabled);
         pozycja = wrog.GlobalPosition;
         Czekaj(2.9);
+        Assert.True(wrog.GetNode<CollisionShape3D>("Kolizja").Disabled);
         Assert.Equal(pozycja, wrog.GlobalPosition);
         K("area Spawn1/Wrog/Hurtbox");
         Assert.Equal(100, Gracz.Hp);
@@ -236,9 +236,11 @@ public class Testy
     {
         Klik();
         K("body Pulapka");
-        Assert.False(Poziom.GetNode<CollisionShape3D>("Drzwi/Ksztalt").Disabled);
         Assert.True(Swieci(1));
         Assert.False(Poziom.GetNode<OmniLight3D>("Pulapka/WeaponLight").Visible);
+        Czekaj(0.5);
+        K("body Pulapka");
+        Assert.False(Poziom.GetNode<CollisionShape3D>("Drzwi/Ksztalt").Disabled);
         Czekaj(1);
         var fala = Wrogowie;
         Assert.Equal(2, fala.Count);
@@ -283,7 +285,6 @@ public class Testy
         K("area Boss/LowerHurtbox");
         Assert.Equal(70, Gracz.Hp);
         Assert.True(Gracz.Velocity.Z > 0);
-        Czekaj(0.5);
         Klik();
         Klik("Mouse2");
         K("area Boss/UpperHurtbox");
@@ -292,12 +293,17 @@ public class Testy
         Klik();
         K("area Boss/Hitbox");
         Assert.Equal(38, Boss.HP);
+        Czekaj(1.6);
+        Assert.True(Boss.Position.Z > -117.2);
         for (var i = 0; i < 600 && Boss.Animacje.CurrentAnimation != "Charge"; i++) Czekaj(0.1);
         var z = Boss.Position.Z;
         Czekaj(0.9);
         Assert.Equal(z, Boss.Position.Z);
         Czekaj(0.2);
         Assert.Equal(20, Boss.Velocity.Length(), 2);
+        K("body Boss/StrefaKopniaka");
+        Czekaj(1);
+        Assert.Equal(3, Boss.Velocity.Length(), 2);
         var boss = Boss;
         while (boss.IsInsideTree())
         {

@@ -34,6 +34,7 @@ namespace Godot
         private Variant(object obj) => Obj = obj;
         public object Obj { get; }
         public static implicit operator Variant(int from) => new(from);
+        public static implicit operator Variant(bool from) => new(from);
         public static implicit operator Variant(GodotObject from) => new(from);
     }
 
@@ -47,6 +48,12 @@ namespace Godot
         public void CallDeferred(StringName method, params Variant[] args) =>
             SceneTree.Current.Deferred.Add(() => Call(this, (string)method, args));
 
+        public void SetDeferred(StringName property, Variant value) =>
+            SceneTree.Current.Deferred.Add(() => GetType().GetProperty(Pascal((string)property)).SetValue(this, value.Obj));
+
+        // A Godot snake_case name maps to PascalCase.
+        private static string Pascal(string name) => string.Concat(name.Split('_').Select(part => char.ToUpper(part[0]) + part[1..]));
+
         internal void Await(string signal, Action then)
         {
             if (!_awaiting.TryGetValue(signal, out var list)) _awaiting[signal] = list = new();
@@ -59,12 +66,10 @@ namespace Godot
             foreach (var then in list) then();
         }
 
-        // Calls the public method of that name (a Godot snake_case name maps to PascalCase) taking as many
-        // arguments; false when there is none.
+        // Calls the public method of that name taking as many arguments; false when there is none.
         internal static bool Call(object target, string method, Variant[] args)
         {
-            var name = string.Concat(method.Split('_').Select(part => char.ToUpper(part[0]) + part[1..]));
-            var found = target.GetType().GetMethods().FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args.Length);
+            var found = target.GetType().GetMethods().FirstOrDefault(m => m.Name == Pascal(method) && m.GetParameters().Length == args.Length);
             if (found == null) return false;
             var types = found.GetParameters();
             found.Invoke(target, args.Select((a, i) => types[i].ParameterType.IsInstanceOfType(a.Obj)

@@ -86,25 +86,39 @@ namespace Godot
 
     public class CollisionShape3D : Node3D
     {
-        public bool Disabled { get; set; }
+        private bool _disabled;
+
+        // As in Godot, a shape can't change while an overlap's signal runs: SetDeferred changes it after.
+        public bool Disabled
+        {
+            get => _disabled;
+            set
+            {
+                if (Area3D.FlushingQueries) Console.Error.WriteLine($"{Name}: Disabled not changed during an overlap's signal");
+                else _disabled = value;
+            }
+        }
     }
 
     public class Area3D : CollisionObject3D
     {
         public event Action<Node3D> BodyEntered;
         public event Action<Area3D> AreaEntered;
+        internal static bool FlushingQueries;
 
         private bool Monitoring => IsInsideTree() && GetChildren().Any(c => c is CollisionShape3D { Disabled: false });
 
         // For the host: a body or an area overlaps this one.
-        public void ReportBodyEntered(Node3D body)
-        {
-            if (Monitoring) BodyEntered?.Invoke(body);
-        }
+        public void ReportBodyEntered(Node3D body) => Report(() => BodyEntered?.Invoke(body));
 
-        public void ReportAreaEntered(Area3D area)
+        public void ReportAreaEntered(Area3D area) => Report(() => AreaEntered?.Invoke(area));
+
+        private void Report(Action signal)
         {
-            if (Monitoring) AreaEntered?.Invoke(area);
+            if (!Monitoring) return;
+            FlushingQueries = true;
+            try { signal(); }
+            finally { FlushingQueries = false; }
         }
     }
 
