@@ -1,7 +1,6 @@
 using Godot;
 using System;
 
-[ScriptPath("res://Skrypty/Ogólne/Gracz.cs")]
 public partial class Gracz : CharacterBody3D
 {
 	public float Speed = 5.0f;

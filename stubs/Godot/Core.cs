@@ -9,13 +9,6 @@ namespace Godot
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public sealed class ExportAttribute : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ScriptPathAttribute : Attribute
-    {
-        public ScriptPathAttribute(string path) => Path = path;
-        public string Path { get; }
-    }
-
     public sealed class StringName
     {
         private readonly string _name;
