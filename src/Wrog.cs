@@ -1,5 +1,4 @@
 using Godot;
-using Godot.NativeInterop;
 
 public partial class Wrog : CharacterBody3D
 {
@@ -60,13 +59,13 @@ public partial class Wrog : CharacterBody3D
 	}
 	public override void _PhysicsProcess(double delta)
 	{
-		Vector3 Velocity = base.Velocity;
+		Vector3 velocity = Velocity;
 
 		Nawigacja.TargetPosition = Gracz.GlobalTransform.Origin;
 
-		Velocity = (Nawigacja.GetNextPathPosition() - GlobalTransform.Origin).Normalized() * Speed;
+		velocity = (Nawigacja.GetNextPathPosition() - GlobalTransform.Origin).Normalized() * Speed;
 		Patrz();
-		base.Velocity = Velocity;
+		Velocity = velocity;
 		MoveAndSlide();
 	}
 

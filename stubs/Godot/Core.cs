@@ -124,9 +124,3 @@ namespace Godot
 
     public class ViewportTexture : Texture2D { }
 }
-
-namespace Godot.NativeInterop
-{
-    // src/Wrog.cs has 'using Godot.NativeInterop;' and calls nothing in it.
-    internal static class InteropMarker { }
-}
