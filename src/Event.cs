@@ -16,7 +16,7 @@ public partial class Event : Area3D
     public async void Cos(){
         GetTree().CallGroup("Swiatlo1", "On");
         GetTree().CallGroup("Drzwi1", "Zamknij");
-        (GetNode<OmniLight3D>("WeaponLight") as Node3D).Visible = false;
+        GetNode<OmniLight3D>("WeaponLight").Visible = false;
         // Enemies start one second after the doors close and lights come on.
         await ToSignal(GetTree().CreateTimer(1f), SceneTreeTimer.SignalName.Timeout);
         // The group lets other code find the active wave manager until it finishes.
