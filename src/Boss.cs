@@ -60,14 +60,14 @@ public partial class Boss : CharacterBody3D
         // Flattening the target to the boss's own height keeps LookAt from tilting the body up or
         // down.
         target.Y = GlobalTransform.Origin.Y;
-        LookAt(target,new Vector3(0,1,0));
+        LookAt(target,Vector3.Up);
     }
     public void Aktywacja()
     {
         SetPhysicsProcess(true);
         SNA.Start();
-        GetTree().CallGroup("BossBar","Pokaz",Array.Empty<Variant>());
-        GetTree().CallGroup("BossBar", "Update", new Variant[] { HP, MaxHP });
+        GetTree().CallGroup("BossBar","Pokaz");
+        GetTree().CallGroup("BossBar", "Update", HP, MaxHP);
     }
     public void Nawigowanie()
     {
@@ -201,12 +201,12 @@ public partial class Boss : CharacterBody3D
             }
             if (HP <= 0)
             {
-                GetTree().CallGroup("BossBar", "Schowaj", Array.Empty<Variant>());
+                GetTree().CallGroup("BossBar", "Schowaj");
                 // QueueFree defers removal, so the bar update and timer start below still run this
                 // frame.
                 QueueFree();
             }
-            GetTree().CallGroup("BossBar", "Update", new Variant[] { HP, MaxHP });
+            GetTree().CallGroup("BossBar", "Update", HP, MaxHP);
             MOD = false;
             IFrames.Start();
         }
