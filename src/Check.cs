@@ -2,7 +2,7 @@ using Godot;
 
 public partial class Check : Area3D
 {	
-	public bool x = true;
+	public bool Aktywny = true;
 
 	// Called when the node enters the scene tree for the first time.
 	public override void _Ready()
@@ -13,10 +13,10 @@ public partial class Check : Area3D
 	{
 		// Only the first body entering advances the checkpoint; any body counts, not just the
 		// player.
-		if (x == true)
+		if (Aktywny == true)
 		{	
 			GetTree().CallGroup("KontrolaCheckpointowa", "Kontrola");
 		};
-		x = false;
+		Aktywny = false;
 	}
 }
