@@ -12,6 +12,6 @@ public partial class Swiatlo : OmniLight3D
 	/// Sets the colour to opaque white while keeping visibility unchanged.
 	/// </summary>
 	public void Zmiana(){
-		LightColor = new Color(1, 1, 1, 1);
+		LightColor = Colors.White;
 	}
 }

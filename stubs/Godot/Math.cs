@@ -94,6 +94,11 @@ namespace Godot
         public override string ToString() => FormattableString.Invariant($"({R}, {G}, {B}, {A})");
     }
 
+    public static class Colors
+    {
+        public static Color White => new(1, 1, 1);
+    }
+
     public static class Mathf
     {
         public static float MoveToward(float from, float to, float delta) =>
