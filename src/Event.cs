@@ -11,9 +11,9 @@ public partial class Event : Area3D
         // Disabled (deferred, as no shape changes inside a physics signal) so further bodies cannot
         // restart the trap sequence.
         GetNode<CollisionShape3D>("Ksztalt").SetDeferred("disabled", true);
-        Cos();
+        InicjacjaPulapki();
     }
-    public async void Cos(){
+    public async void InicjacjaPulapki(){
         GetTree().CallGroup("Swiatlo1", "On");
         GetTree().CallGroup("Drzwi1", "Zamknij");
         GetNode<OmniLight3D>("WeaponLight").Visible = false;
